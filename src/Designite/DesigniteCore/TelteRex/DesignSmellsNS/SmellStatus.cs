@@ -1,0 +1,7 @@
+namespace TelteRex.DesignSmellsNS
+{
+    public enum SmellStatus
+    {
+        Introduced, Remained, Removed
+    }
+}

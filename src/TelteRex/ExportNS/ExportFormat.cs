@@ -1,0 +1,12 @@
+namespace TelteRex.Export
+{
+	/// <summary>
+	/// Defines the export format
+	/// </summary>
+	public enum ExportFormat
+	{	
+		Excel,
+		XML,
+		CSV
+	}
+}

@@ -1,0 +1,7 @@
+namespace TelteRex.Export
+{
+    public interface IExport
+    {
+        void Export(ExportProperties expProperties);
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelteRex.Licensing
+{
+    public enum LicenseType
+    {
+        Professional, WorkingTrial, Trial, Academic
+    };
+}

@@ -1,0 +1,7 @@
+namespace TelteRex.TrendAnalysis
+{
+	public enum TAView
+	{
+		SUMMARY, DESIGNSMELL, IMPLSMELL, ARCHSMELL
+	}
+}
