@@ -1,0 +1,12 @@
+namespace Core.Shapes
+{
+    public abstract class Shape
+    {
+        public abstract double Area();
+
+        public virtual string Describe()
+        {
+            return "shape";
+        }
+    }
+}
