@@ -196,6 +196,13 @@ namespace SourceModel
             return result;
         }
 
+        // The fields of its class that the method names.
+        public List<SM_Field> GetAccessedFieldList()
+        {
+            HashSet<string> names = new HashSet<string>(_declaration.DescendantNodes().OfType<IdentifierNameSyntax>().Select(n => n.Identifier.Text));
+            return _class.GetFieldList().Where(f => names.Contains(f.GetName())).ToList();
+        }
+
         public List<SM_Type> GetCheckedTypeList()
         {
             return new List<SM_Type>(_checkedTypeList);

@@ -97,10 +97,10 @@ namespace TelteRex
             
         }
         
-        public static List<DesigniteCodeCloneDetector.CloneSet> GetClones(SM_Project project)
+        public static List<WellarexCodeCloneDetector.CloneSet> GetClones(SM_Project project)
         {
             var id = 0;
-            DesigniteCodeCloneDetector.DesigniteCloneDetector codeCloneDetector = new DesigniteCodeCloneDetector.DesigniteCloneDetector(TelteRex.Preferences.SmellThresholds.getInstance().getStoredSmellThresholdDTO().DUP_ABS_Threshold);
+            WellarexCodeCloneDetector.DesigniteCloneDetector codeCloneDetector = new WellarexCodeCloneDetector.DesigniteCloneDetector(TelteRex.Preferences.SmellThresholds.getInstance().getStoredSmellThresholdDTO().DUP_ABS_Threshold);
 
             foreach (SM_Namespace ns in project.GetAllNamespaces())
             {

@@ -7,7 +7,7 @@ using TelteRex.ImplSmellsNS;
 using TelteRex.MetricsNS;
 using TelteRex.TrendAnalysis;
 using SourceModel;
-using Wellarex.Utils;
+using Designite.Utils;
 
 namespace TelteRex.Export
 {
@@ -59,7 +59,7 @@ namespace TelteRex.Export
         private void ExportNamespaceMetricsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter nsMetricsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_NamespaceMetrics.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_NamespaceMetrics.csv"));
 
             SM_Project sm_project = GetAnalyzedProject(prj.PrjPath, exProperties).GetProject();
             nsMetricsCsvWriter.WriteLine("Project,Namespace,Ca types,Ce types");
@@ -76,7 +76,7 @@ namespace TelteRex.Export
         private void ExportArchSmellsTrend(TrendAnalysisUnit unit, string folderPath)
         {
             StreamWriter archSmellsTrendCsvWriter =
-                new StreamWriter(folderPath + "\\" + "Wellarex_ArchSmellsTrend_" + unit.Version + ".csv");
+                new StreamWriter(Path.Combine(folderPath, "Wellarex_ArchSmellsTrend_" + unit.Version + ".csv"));
             archSmellsTrendCsvWriter.WriteLine("Architecture Smells,Project,Namespace,Smell Status");
             foreach (ArchSmellItem asmell in unit.AsmellsList)
             {
@@ -91,7 +91,7 @@ namespace TelteRex.Export
         private void ExportArchSmellsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter projectArchSmellsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_ArchSmells.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_ArchSmells.csv"));
 
             AnalyzedProject analyzedProject = GetAnalyzedProject(prj.PrjPath, exProperties);
 
@@ -113,7 +113,7 @@ namespace TelteRex.Export
         private void ExportSummary(ExportProperties exportProperties)
         {
             StreamWriter summaryCsvWriter =
-                new StreamWriter(exportProperties.FolderPath + "\\" + "Wellarex_AnalysisSummary.csv");
+                new StreamWriter(Path.Combine(exportProperties.FolderPath, "Wellarex_AnalysisSummary.csv"));
 
 
             double LOC = 0.0;
@@ -159,7 +159,7 @@ namespace TelteRex.Export
         private void ExportImplSmellsTrend(TrendAnalysisUnit unit, string folderPath)
         {
             StreamWriter isTrendCsvWriter =
-                new StreamWriter(folderPath + "\\" + "Wellarex_ImplSmellsTrend_" + unit.Version + ".csv");
+                new StreamWriter(Path.Combine(folderPath, "Wellarex_ImplSmellsTrend_" + unit.Version + ".csv"));
             isTrendCsvWriter.WriteLine("Implementation Smells,Namespace,Class,Method,Smell Status");
             foreach (ImplSmellItem ismell in unit.IsmellsList)
             {
@@ -175,7 +175,7 @@ namespace TelteRex.Export
         private void ExportDesignSmellsTrend(TrendAnalysisUnit unit, string folderPath)
         {
             StreamWriter dsTrendCsvWriter =
-                new StreamWriter(folderPath + "\\" + "Wellarex_DesignSmellsTrend_" + unit.Version + ".csv");
+                new StreamWriter(Path.Combine(folderPath, "Wellarex_DesignSmellsTrend_" + unit.Version + ".csv"));
             dsTrendCsvWriter.WriteLine("Design Smells,Namespace,Class,Smell Status");
             foreach (DesignSmellItem dsmell in unit.DsmellsList)
             {
@@ -190,7 +190,7 @@ namespace TelteRex.Export
         private void ExportTrendSummary(List<TrendAnalysisUnit> list, string folderPath)
         {
             StreamWriter trendSummaryCsvWriter =
-                new StreamWriter(folderPath + "\\" + "Wellarex_TrendSummary.csv");
+                new StreamWriter(Path.Combine(folderPath, "Wellarex_TrendSummary.csv"));
             trendSummaryCsvWriter.WriteLine(
                 "Version,Smells Introduced,Smells Remained,Smells Removed,Total Smells,LOC,Smell Density (per KLOC)");
             foreach (TrendAnalysisUnit unit in list)
@@ -207,7 +207,7 @@ namespace TelteRex.Export
         private void ExportImplSmellsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter projectImplSmellsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_ImpSmells.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_ImpSmells.csv"));
 
             List<ImplSmellItem> list = GetAnalyzedProject(prj.PrjPath, exProperties).GetImplSmellList();
 
@@ -226,7 +226,7 @@ namespace TelteRex.Export
         private void ExportSmellsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter projectSmellsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_DesignSmells.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_DesignSmells.csv"));
 
             AnalyzedProject analyzedProject = GetAnalyzedProject(prj.PrjPath, exProperties);
 
@@ -250,7 +250,7 @@ namespace TelteRex.Export
         private void ExportMethodMetricsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter projectMetricsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_MethodMetrics.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_MethodMetrics.csv"));
 
             List<MethodMetricsItem> list = GetAnalyzedProject(prj.PrjPath, exProperties).GetMethodMetricsList();
 
@@ -267,7 +267,7 @@ namespace TelteRex.Export
         private void ExportClassMetricsPrj(Projects prj, ExportProperties exProperties)
         {
             StreamWriter projectMetricsCsvWriter =
-                new StreamWriter(exProperties.FolderPath + "\\" + "Wellarex_" + prj.PrjPath + "_ClassMetrics.csv");
+                new StreamWriter(Path.Combine(exProperties.FolderPath, "Wellarex_" + prj.PrjPath + "_ClassMetrics.csv"));
 
             List<ClassMetricsItem> list = GetAnalyzedProject(prj.PrjPath, exProperties).GetClassMetricsList();
 

@@ -1,7 +1,7 @@
 using TelteRex.DesignSmellsNS;
 using TelteRex.MetricsNS;
 using TelteRex.Preferences;
-using DesigniteCodeCloneDetector;
+using WellarexCodeCloneDetector;
 using SourceModel;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using WellarexCodeCloneDetector;
 using System.IO;
-using Wellarex.Utils;
+using Designite.Utils;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

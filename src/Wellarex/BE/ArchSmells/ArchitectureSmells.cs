@@ -477,7 +477,7 @@ namespace TelteRex.ArchSmellsNS
                 count += type.GetPublicMethods().Count;
                 if (count > 1) return null;
 
-                if (type.GetPublicMethods().Count == 1 && !IsMethodInExclusionList(type.GetMethodList()[0]))
+                if (type.GetPublicMethods().Count == 1 && !IsMethodInExclusionList(type.GetPublicMethods()[0]))
                     lastAddedType = type;
             }
 
@@ -525,7 +525,7 @@ namespace TelteRex.ArchSmellsNS
                 {
                     if (toNsList.Contains(refType.GetNamespace()))
                     {
-                        string qualifiedName = fromNs.GetName() + "." + refType.GetName();
+                        string qualifiedName = refType.GetNamespace().GetName() + "." + refType.GetName();
                         if (!responsibleClasses.Contains(qualifiedName))
                             responsibleClasses.Add(qualifiedName);
                     }

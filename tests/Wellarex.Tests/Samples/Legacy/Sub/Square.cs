@@ -9,5 +9,15 @@ namespace Legacy.Sub
         {
             return new Calculator().Square(1);
         }
+
+        public string Report(int count)
+        {
+            string text = "report";
+            for (int i = 0; i < count; i++)
+                text += i;
+            text = text.Trim();
+            text = text.ToUpper();
+            return text;
+        }
     }
 }
