@@ -93,7 +93,7 @@ namespace TelteRex
             int VersionNumber = 1;
             foreach (TrendAnalysisUnit unit in trendUnitList)
             {
-                trendInfo = trendInfo + "VER=" + "V" + VersionNumber + ",";
+                trendInfo = trendInfo + (VersionNumber > 1 ? "," : "") + "VER=" + "V" + VersionNumber + ",";
                 trendInfo = trendInfo + "ASI=" + unit.AsmellsIntroduced + "," + "ASR=" + unit.AsmellsRemained + "," +
                             "ASRF=" + unit.AsmellsRemoved + "," + "DSI=" + unit.DsmellsIntroduced + "," +
                             "DSR=" + unit.DsmellsRemained + "," + "DSRF=" + unit.DsmellsRemoved + "," +

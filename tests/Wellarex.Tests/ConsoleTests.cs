@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using Xunit;
+using static Wellarex.Tests.SourceModelTests;
+
+namespace Wellarex.Tests
+{
+    public class ConsoleTests
+    {
+        static (int exitCode, string output) Run(params string[] args)
+        {
+            TextWriter stdout = Console.Out;
+            TextWriter stderr = Console.Error;
+            StringWriter writer = new StringWriter();
+            Console.SetOut(writer);
+            Console.SetError(writer);
+            try
+            {
+                return (WellarexConsole.Program.Main(args), writer.ToString());
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                Console.SetError(stderr);
+            }
+        }
+
+        [Fact]
+        public void AnalysisPrintsSummaryAndWritesCsvs()
+        {
+            string folder = Path.Combine(Directory.CreateTempSubdirectory().FullName, "out");
+            (int exitCode, string output) = Run(Sample("Sample.sln"), folder);
+            Assert.Equal(0, exitCode);
+            Assert.Contains("Summary of Sample", output);
+            Assert.Contains("Cyclic Dependency: 1", output);
+            Assert.Contains("Hotspots:", output);
+            Assert.Contains("could not be analyzed", output);
+            Assert.True(File.Exists(Path.Combine(folder, "Wellarex_Legacy_DesignSmells.csv")));
+            Assert.True(File.Exists(Path.Combine(folder, "Wellarex_AnalysisSummary.csv")));
+        }
+
+        [Fact]
+        public void TrendRunOfTwoVersions()
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            (int exitCode, string output) = Run("-trend", folder, "v1=" + Sample("Trend/v1/Trend.csproj"), "v2=" + Sample("Trend/v2/Trend.csproj"));
+            Assert.Equal(0, exitCode);
+            Assert.Contains("v2: introduced 1, remained 3, removed 1", output);
+            Assert.True(File.Exists(Path.Combine(folder, "Wellarex_TrendSummary.csv")));
+        }
+
+        [Fact]
+        public void WrongArgumentsGiveUsage()
+        {
+            Assert.Contains("Usage: WellarexConsole", Run().output);
+            Assert.Equal(1, Run("-trend", "out", "v1=" + Sample("Trend/v1/Trend.csproj")).exitCode);
+            Assert.Equal(1, Run(Sample("Core/Shapes/Shape.cs"), "out").exitCode);
+        }
+    }
+}
