@@ -3,6 +3,7 @@ using System.Linq;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
+using Microsoft.CodeAnalysis.Text;
 
 namespace SourceModel
 {
@@ -86,12 +87,7 @@ namespace SourceModel
             SyntaxNode inner = statement.DescendantNodes().FirstOrDefault(n => n is StatementSyntax || n is SwitchSectionSyntax);
             if (inner == null)
                 return statement.ToString();
-            return statement.SyntaxTree.GetText().ToString(TextSpanBetween(statement.SpanStart, inner.SpanStart)).Trim().TrimEnd('{').Trim();
-        }
-
-        private static Microsoft.CodeAnalysis.Text.TextSpan TextSpanBetween(int start, int end)
-        {
-            return Microsoft.CodeAnalysis.Text.TextSpan.FromBounds(start, end);
+            return statement.SyntaxTree.GetText().ToString(TextSpan.FromBounds(statement.SpanStart, inner.SpanStart)).Trim().TrimEnd('{').Trim();
         }
 
         public SM_Type GetClass()
@@ -139,13 +135,9 @@ namespace SourceModel
         // Statements that hold no other statement: blocks, loops and branches are represented by what they contain.
         public List<string> GetStatementList()
         {
-            return GetSimpleStatements().Select(s => s.ToString()).ToList();
-        }
-
-        private IEnumerable<StatementSyntax> GetSimpleStatements()
-        {
             return _declaration.DescendantNodes().OfType<StatementSyntax>()
-                .Where(s => !(s is BlockSyntax) && !s.ChildNodes().Any(c => c is StatementSyntax || c is SwitchSectionSyntax));
+                .Where(s => !(s is BlockSyntax) && !s.ChildNodes().Any(c => c is StatementSyntax || c is SwitchSectionSyntax))
+                .Select(s => s.ToString()).ToList();
         }
 
         public List<SM_ConditionInfo> GetConditionalInfoList()

@@ -82,6 +82,39 @@ namespace Wellarex.Tests
         }
 
         [Fact]
+        public void AbstractionAndEncapsulationRules()
+        {
+            var smells = Project("Core").GetAbstractionSmellList().Concat(Project("Core").GetEncapsulationSmellList()).ToList();
+            string Of(string className, string smellName) => string.Join(" | ", smells.Where(s => s.ClassName == className && s.SmellName == smellName).Select(s => s.Cause + ": " + s.Instances));
+
+            Assert.Equal("PUBLIC_FIELDS: Size | GLOBAL_FIELDS: Made", Of("Wheel", "Deficient Encapsulation"));
+            Assert.Equal("FEW_DATA_FIELDS_ONLY: _wheel", Of("Engine", "Unnecessary Abstraction"));
+            Assert.Equal("", Of("Valve", "Unnecessary Abstraction"));
+            Assert.Equal("UNUTILIZED_ABS: ", Of("Engine", "Unutilized Abstraction"));
+            Assert.Equal("", Of("Wheel", "Unutilized Abstraction"));
+            Assert.Equal("", Of("Shape", "Unutilized Abstraction"));
+            Assert.StartsWith("UNEXPLOITED_ENC: Circle, Shape (in method \"Classify\"", Of("Calculator", "Unexploited Encapsulation"));
+        }
+
+        [Fact]
+        public void ClonesIgnoreWhitespaceAndNeedTheMinimumLines()
+        {
+            string block = "int a = 1;\nint b = 2;\nint c = a + b;\nc = c * 2;\nreturn c;\n";
+            int id = 0;
+            DesigniteCloneDetector detector = new DesigniteCloneDetector(5);
+            detector.setData(null, "void F()\n{\n" + block + "}\n", ref id);
+            detector.setData(null, "void G()\n{\n\n" + block.Replace(" ", "   ") + "}\n", ref id);
+            Clone[] clones = Assert.Single(detector.getClones()).clonesets.ToArray();
+            Assert.Equal((3, 7, 4, 8), (clones[0].StartLineNumber, clones[0].EndLineNumber, clones[1].StartLineNumber, clones[1].EndLineNumber));
+            Assert.Equal(2, id);
+
+            DesigniteCloneDetector strict = new DesigniteCloneDetector(6);
+            strict.setData(null, block, ref id);
+            strict.setData(null, block, ref id);
+            Assert.Empty(strict.getClones());
+        }
+
+        [Fact]
         public void DuplicateCodeIsFoundAndCounted()
         {
             CloneSet clones = Assert.Single(Project("Legacy").GetCloneSetList());

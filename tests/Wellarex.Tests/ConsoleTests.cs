@@ -40,6 +40,21 @@ namespace Wellarex.Tests
         }
 
         [Fact]
+        public void TrialAboveTheLocLimitGetsTheSummaryOnly()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(dir, "Big.csproj"), File.ReadAllText(Sample("Core/Core.csproj")));
+            File.WriteAllText(Path.Combine(dir, "Big.cs"), "namespace Big\n{\n    public class Huge\n    {\n" + new string('\n', 50000) + "    }\n}\n");
+            string folder = Path.Combine(dir, "out");
+            (int exitCode, string output) = Run(Path.Combine(dir, "Big.csproj"), folder);
+            Assert.Equal(0, exitCode);
+            Assert.Contains(TelteRex.AppConstants.LIMITED_FUNCTIONALITY_TRIAL, output);
+            Assert.Contains("Summary of Big", output);
+            Assert.DoesNotContain("Hotspots:", output);
+            Assert.Equal(new[] { "Wellarex_AnalysisSummary.csv" }, Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName));
+        }
+
+        [Fact]
         public void TrendRunOfTwoVersions()
         {
             string folder = Directory.CreateTempSubdirectory().FullName;

@@ -101,15 +101,7 @@ namespace TelteRex.DesignSmellsNS
 
         private void AddSmell(SourceModel.SM_Type type, string smellName, DSCause cause, string instances)
         {
-            DesignSmellItem smellItem = new DesignSmellItem();
-            smellItem.SmellName = smellName;
-            smellItem.NamespaceName = type.GetNamespace().GetName();
-            smellItem.ClassName = type.GetName();
-            smellItem.FileName = type.GetFilename();
-            smellItem.Cause = cause;
-            smellItem.Instances = instances;
-            _abstractionSmellsList.Add(smellItem);
-            smellItem.Type = type;
+            _abstractionSmellsList.Add(new DesignSmellItem(type, smellName, cause, instances));
         }
 
         public List<DesignSmellItem> GetSmellList()

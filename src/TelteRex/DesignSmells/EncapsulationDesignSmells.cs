@@ -59,15 +59,8 @@ namespace TelteRex.DesignSmellsNS
 
         private void AddSmell(SourceModel.SM_Type type, DSCause cause, string instances)
         {
-            DesignSmellItem smellItem = new DesignSmellItem();
-            smellItem.SmellName = cause == DSCause.UNEXPLOITED_ENC ? SmellConstants.UXP_ENC : SmellConstants.DEF_ENC;
-            smellItem.NamespaceName = type.GetNamespace().GetName();
-            smellItem.ClassName = type.GetName();
-            smellItem.FileName = type.GetFilename();
-            smellItem.Cause = cause;
-            smellItem.Instances = instances;
-            _encapsulationSmellsList.Add(smellItem);
-            smellItem.Type = type;
+            string smellName = cause == DSCause.UNEXPLOITED_ENC ? SmellConstants.UXP_ENC : SmellConstants.DEF_ENC;
+            _encapsulationSmellsList.Add(new DesignSmellItem(type, smellName, cause, instances));
         }
 
         public List<DesignSmellItem> GetSmellList()

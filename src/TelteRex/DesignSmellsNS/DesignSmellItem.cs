@@ -4,6 +4,21 @@ namespace TelteRex.DesignSmellsNS
 {
     public class DesignSmellItem
     {
+        public DesignSmellItem()
+        {
+        }
+
+        public DesignSmellItem(SM_Type type, string smellName, DSCause cause, string instances)
+        {
+            SmellName = smellName;
+            NamespaceName = type.GetNamespace().GetName();
+            ClassName = type.GetName();
+            FileName = type.GetFilename();
+            Cause = cause;
+            Instances = instances;
+            Type = type;
+        }
+
         public string SmellName { get; set; }
         public string NamespaceName { get; set; }
         public string ClassName { get; set; }

@@ -8,6 +8,7 @@ namespace Designite.Utils
     public static class SpoolerUtils
     {
         public const string SPOOL_FILE = "Wellarex.spool";
+        private static readonly object _spoolLock = new object();
 
         public static string GetMsgRequiredParts(string name, string type, string source)
         {
@@ -17,7 +18,7 @@ namespace Designite.Utils
 
         public static void sendMessage(string message)
         {
-            lock (typeof(SpoolerUtils))
+            lock (_spoolLock)
             {
                 File.AppendAllText(Path.Combine(RegistryReader.getDesigniteAppDataDir(), SPOOL_FILE), message + Environment.NewLine);
             }

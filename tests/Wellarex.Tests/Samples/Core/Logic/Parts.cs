@@ -7,6 +7,9 @@ namespace Core.Parts
 
     public class Wheel
     {
+        public int Size;
+        public static int Made;
+        public const int Max = 3;
     }
 
     public class Pump
