@@ -79,6 +79,8 @@ namespace Wellarex.Tests
 
             var cycles = Analyzed.Value.SelectMany(p => p.GetArchitectureSmellList()).Where(s => s.SmellName == "Cyclic Dependency");
             Assert.Equal("Core", Assert.Single(cycles).ProjectName);
+            var unstable = Analyzed.Value.SelectMany(p => p.GetArchitectureSmellList()).Where(s => s.SmellName == "Unstable Dependency");
+            Assert.Equal(("Core.Shapes", "Core.Logic.Calculator"), (Assert.Single(unstable).NamespaceName, unstable.Single().ResponsibleClasses));
         }
 
         [Fact]
@@ -188,6 +190,12 @@ namespace Wellarex.Tests
             Assert.Contains("Empty Catch Block,Trend,Keeper,Keep,Remained", implTrend);
             Assert.Contains("Missing Default,Trend,Switcher,Pick,Removed", implTrend);
             Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "Wellarex_TrendSummary.csv")).Length);
+
+            new Spooler().SendTrendAnalysisSummary(units, units[1].TotalLoc, TelemetrySource.BE);
+            string line = File.ReadAllLines(Path.Combine(RegistryReader.getDesigniteAppDataDir(), SpoolerUtils.SPOOL_FILE)).Last();
+            Assert.Contains("TYPE=TREND", line);
+            Assert.Contains(",ISRF=0,VER=V2,", line);
+            Assert.EndsWith(",ISI=1,ISR=1,ISRF=1", line);
         }
 
         [Fact]

@@ -4,6 +4,8 @@ namespace Legacy
 {
     public class Ring : Circle
     {
+        private Shape _inner;
+
         public Ring() : base(2)
         {
         }
