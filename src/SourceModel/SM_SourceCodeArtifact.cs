@@ -13,10 +13,5 @@ namespace SourceModel
         {
             return _name;
         }
-
-        public override string ToString()
-        {
-            return _name;
-        }
     }
 }
