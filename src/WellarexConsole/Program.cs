@@ -162,9 +162,11 @@ namespace WellarexConsole
             }
 
             TrendAnalysisProjects trendAnalysis = new TrendAnalysisProjects();
+            bool cancelled = false;
             Console.CancelKeyPress += (sender, e) =>
             {
                 e.Cancel = true;
+                cancelled = true;
                 trendAnalysis.InitiateCancel();
             };
 
@@ -198,6 +200,11 @@ namespace WellarexConsole
             foreach (TrendAnalysisUnit unit in units)
                 Detect(unit.AnalyzedProjectList, false);
             new TrendAnalyzer(units).PopulateTrendAnalysisInfo();
+            if (cancelled)
+            {
+                Console.Error.WriteLine("Trend analysis cancelled.");
+                return 1;
+            }
 
             appManager.TotalLOC = units.Count == 0 ? 0 : units.Max(u => u.TotalLoc);
             if (appManager.LicenseType == LicenseType.Trial && appManager.TotalLOC > AppConstants.MAX_TRIAL_LOC)

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Xunit;
 using static Wellarex.Tests.SourceModelTests;
@@ -37,6 +38,7 @@ namespace Wellarex.Tests
             Assert.Contains("could not be analyzed", output);
             Assert.True(File.Exists(Path.Combine(folder, "Wellarex_Legacy_DesignSmells.csv")));
             Assert.True(File.Exists(Path.Combine(folder, "Wellarex_AnalysisSummary.csv")));
+            Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), "Wellarex", "Wellarex.spool")));
         }
 
         [Fact]
@@ -62,6 +64,27 @@ namespace Wellarex.Tests
             Assert.Equal(0, exitCode);
             Assert.Contains("v2: introduced 1, remained 3, removed 1", output);
             Assert.True(File.Exists(Path.Combine(folder, "Wellarex_TrendSummary.csv")));
+        }
+
+        [Fact]
+        public void CtrlCDuringTrendReportsCancelledAndWritesNothing()
+        {
+            string folder = Path.Combine(Directory.CreateTempSubdirectory().FullName, "out");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+            foreach (string arg in new[] { typeof(WellarexConsole.Program).Assembly.Location, "-trend", folder, "a=" + Sample("Trend/v1/Trend.csproj"),
+                "b=" + Sample("Core/Core.csproj") + ";" + Sample("Legacy/Legacy.csproj"), "c=" + Sample("Trend/v2/Trend.csproj") })
+                start.ArgumentList.Add(arg);
+            using Process process = Process.Start(start);
+            while (!process.StandardOutput.ReadLine().Contains("version: b"))
+            {
+            }
+            Process.Start("kill", "-INT " + process.Id).WaitForExit();
+            string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+            process.WaitForExit();
+            Assert.NotEqual(0, process.ExitCode);
+            Assert.Contains("Trend analysis cancelled.", output);
+            Assert.DoesNotContain("introduced", output);
+            Assert.False(Directory.Exists(folder));
         }
 
         [Fact]

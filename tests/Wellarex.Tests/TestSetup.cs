@@ -9,12 +9,11 @@ namespace Wellarex.Tests
 {
     internal static class TestSetup
     {
-        // The log, spool and licence files go to a fresh application-data folder of the test run.
+        // The log, spool and licence files go to a fresh application-data folder of the test run, not created yet.
         [ModuleInitializer]
         internal static void UseTemporaryAppData()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "wellarex-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = Path.Combine(Path.GetTempPath(), "wellarex-tests-" + Guid.NewGuid().ToString("N"), ".config");
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", dir);
         }
     }
