@@ -126,6 +126,7 @@ namespace TelteRex
         internal void ClearAll()
         {
             _hotspotItemList.Clear();
+            _dictionary.Clear();
         }
     }
 }

@@ -1,6 +1,7 @@
 using TelteRex.TrendAnalysis;
 using Designite.Utils;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace TelteRex
 {
@@ -10,7 +11,7 @@ namespace TelteRex
         {
             string spoolMsg = SpoolerUtils.GetMsgRequiredParts(solutionSummary.SolutionName, MessageType.SUMMARY.ToString(), source.ToString());
             string totalLOC = "LOC=" + solutionSummary.TotalLoc.ToString();
-            string totalDUP = "DUP=" + solutionSummary.TotalDupPercent.ToString();
+            string totalDUP = "DUP=" + solutionSummary.TotalDupPercent.ToString(CultureInfo.InvariantCulture);
 
             string implSmellStr = GetImplSmellsStr(solutionSummary);
             string designSmellStr = GetDesignSmellsStr(solutionSummary);

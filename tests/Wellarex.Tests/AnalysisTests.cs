@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Designite.Utils;
@@ -52,6 +53,21 @@ namespace Wellarex.Tests
             return new AnalyzedSolutionSummary("Sample", summaries);
         }
 
+        // Runs the action where the decimal separator is a comma.
+        static void UnderCommaCulture(Action action)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                action();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void SolutionProjectsLoadExceptTheBrokenOne()
         {
@@ -79,6 +95,8 @@ namespace Wellarex.Tests
 
             var cycles = Analyzed.Value.SelectMany(p => p.GetArchitectureSmellList()).Where(s => s.SmellName == "Cyclic Dependency");
             Assert.Equal("Core", Assert.Single(cycles).ProjectName);
+            var typeCycles = Project("Core").GetModularizationSmellList().Where(s => s.SmellName == "Cyclically-dependent Modularization");
+            Assert.Equal("Core.Logic.Calculator, Core.Shapes.Circle", Assert.Single(typeCycles).Instances);
             var unstable = Analyzed.Value.SelectMany(p => p.GetArchitectureSmellList()).Where(s => s.SmellName == "Unstable Dependency");
             Assert.Equal(("Core.Shapes", "Core.Logic.Calculator"), (Assert.Single(unstable).NamespaceName, unstable.Single().ResponsibleClasses));
         }
@@ -155,17 +173,18 @@ namespace Wellarex.Tests
         public void ExportWritesEveryCsvIntoTheChosenFolder()
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
-            new ExportToCSV(TelemetrySource.BE).Export(new ExportProperties
+            UnderCommaCulture(() => new ExportToCSV(TelemetrySource.BE).Export(new ExportProperties
             {
                 FolderPath = folder,
                 AnalyzedProjectList = Analyzed.Value,
                 ProjectList = Analyzed.Value.Select(p => new Projects { PrjPath = p.ProjectName, IsChecked = true })
-            });
+            }));
             foreach (string kind in new[] { "ClassMetrics", "MethodMetrics", "DesignSmells", "ImpSmells", "ArchSmells", "NamespaceMetrics" })
                 Assert.True(File.Exists(Path.Combine(folder, "Wellarex_Core_" + kind + ".csv")), kind);
             string[] summary = File.ReadAllLines(Path.Combine(folder, "Wellarex_AnalysisSummary.csv"));
             Assert.StartsWith("2,", summary[1]);
             Assert.Contains(File.ReadAllLines(Path.Combine(folder, "Wellarex_Core_ImpSmells.csv")), l => l.StartsWith("Empty Catch Block,Core.Logic,Calculator,"));
+            Assert.Contains(File.ReadAllLines(Path.Combine(folder, "Wellarex_Core_ClassMetrics.csv")), l => l.StartsWith("Core.Shapes,Circle,") && l.Split(',')[11] == "0.5");
         }
 
         [Fact]
@@ -184,12 +203,12 @@ namespace Wellarex.Tests
 
             Assert.Equal((1, 1, 1), (units[1].IsmellsIntroduced, units[1].IsmellsRemained, units[1].IsmellsRemoved));
             string folder = Directory.CreateTempSubdirectory().FullName;
-            new ExportToCSV(TelemetrySource.BE).Export(new ExportProperties { FolderPath = folder, TrendAnalysisUnitList = units });
+            UnderCommaCulture(() => new ExportToCSV(TelemetrySource.BE).Export(new ExportProperties { FolderPath = folder, TrendAnalysisUnitList = units }));
             string[] implTrend = File.ReadAllLines(Path.Combine(folder, "Wellarex_ImplSmellsTrend_v2.csv"));
             Assert.Contains("Magic Number,Trend,Switcher,Pick,Introduced", implTrend);
             Assert.Contains("Empty Catch Block,Trend,Keeper,Keep,Remained", implTrend);
             Assert.Contains("Missing Default,Trend,Switcher,Pick,Removed", implTrend);
-            Assert.Equal(3, File.ReadAllLines(Path.Combine(folder, "Wellarex_TrendSummary.csv")).Length);
+            Assert.Equal(new[] { "v1,4,0,0,4,30,133.33", "v2,1,3,1,4,32,125" }, File.ReadAllLines(Path.Combine(folder, "Wellarex_TrendSummary.csv")).Skip(1));
 
             new Spooler().SendTrendAnalysisSummary(units, units[1].TotalLoc, TelemetrySource.BE);
             string line = File.ReadAllLines(Path.Combine(RegistryReader.getDesigniteAppDataDir(), SpoolerUtils.SPOOL_FILE)).Last();
@@ -201,11 +220,12 @@ namespace Wellarex.Tests
         [Fact]
         public void SpoolerSummaryLandsInTheSpoolFile()
         {
-            new Spooler().SendAnalysisSummary(Summary(), TelemetrySource.BE);
+            UnderCommaCulture(() => new Spooler().SendAnalysisSummary(Summary(), TelemetrySource.BE));
             string line = File.ReadAllLines(Path.Combine(RegistryReader.getDesigniteAppDataDir(), SpoolerUtils.SPOOL_FILE)).Last();
             Assert.Contains("TYPE=SUMMARY", line);
             Assert.Contains("NAME=Sample,LOC=" + Summary().TotalLoc, line);
             Assert.Contains("IEC=1", line);
+            Assert.Contains(",DUP=" + Summary().TotalDupPercent.ToString(CultureInfo.InvariantCulture) + ",ILM=", line);
         }
 
         [Fact]

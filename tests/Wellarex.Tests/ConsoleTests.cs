@@ -64,6 +64,17 @@ namespace Wellarex.Tests
             Assert.Equal(0, exitCode);
             Assert.Contains("v2: introduced 1, remained 3, removed 1", output);
             Assert.True(File.Exists(Path.Combine(folder, "Wellarex_TrendSummary.csv")));
+
+            // b keeps only Shape of Core (its other smells, architecture ones too, are removed); c drops the Core project.
+            string shapeOnly = Directory.CreateTempSubdirectory().FullName;
+            File.Copy(Sample("Core/Core.csproj"), Path.Combine(shapeOnly, "Core.csproj"));
+            File.Copy(Sample("Core/Shapes/Shape.cs"), Path.Combine(shapeOnly, "Shape.cs"));
+            (exitCode, output) = Run("-trend", folder, "a=" + Sample("Core/Core.csproj"), "b=" + Path.Combine(shapeOnly, "Core.csproj"), "c=" + Sample("Trend/v1/Trend.csproj"));
+            Assert.Equal(0, exitCode);
+            Assert.Contains("a: introduced 20, remained 0, removed 0, total 20", output);
+            foreach (string kind in new[] { "Design", "Impl", "Arch" })
+                Assert.DoesNotContain(File.ReadAllLines(Path.Combine(folder, "Wellarex_" + kind + "SmellsTrend_a.csv")), l => l.EndsWith(",Removed"));
+            Assert.Contains("Unutilized Abstraction,Core.Shapes,Shape,Introduced", File.ReadAllLines(Path.Combine(folder, "Wellarex_DesignSmellsTrend_b.csv")));
         }
 
         [Fact]

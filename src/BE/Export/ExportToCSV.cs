@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using TelteRex.ArchSmellsNS;
 using TelteRex.DesignSmellsNS;
@@ -197,7 +198,7 @@ namespace TelteRex.Export
             {
                 string line = unit.Version + "," + unit.SmellsIntroduced + "," + unit.SmellsRemained + ","
                               + unit.SmellsRemoved + "," + unit.TotalSmells + ","
-                              + unit.TotalLoc + "," + unit.SmellDensity;
+                              + unit.TotalLoc + "," + unit.SmellDensity.ToString(CultureInfo.InvariantCulture);
                 trendSummaryCsvWriter.WriteLine(line);
             }
 
@@ -278,7 +279,7 @@ namespace TelteRex.Export
                 projectMetricsCsvWriter.WriteLine(((SM_SourceCodeArtifact) item.Type.GetNamespace()).GetName() + "," + item.Name.Replace(",", ";") + "," + item.Nof + "," +
                                                   item.Nom + "," + item.Nop + "," + item.Nopf + "," + item.Nopm +
                                                   "," + item.Loc + "," + item.Wmc + "," + item.Nc + "," + item.Dit +
-                                                  "," + item.Lcom + "," + item.FanOut + "," + item.FanIn + "," +
+                                                  "," + item.Lcom.ToString(CultureInfo.InvariantCulture) + "," + item.FanOut + "," + item.FanIn + "," +
                                                   GetFlatString(item.Type.GetAssociatedTypeList()) + "," +
                                                   GetFlatString(item.Type.GetDependentTypeList()));
             }

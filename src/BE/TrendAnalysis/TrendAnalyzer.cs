@@ -30,7 +30,7 @@ namespace TelteRex.TrendAnalysis
             }
 
             TrendAnalysisUnit firstUnit = _trendAnalysisUnitlist[0];
-            firstUnit.SmellsIntroduced = firstUnit.TotalDesignSmells + firstUnit.TotalImplSmells;
+            firstUnit.SmellsIntroduced = firstUnit.TotalDesignSmells + firstUnit.TotalImplSmells + firstUnit.TotalArchSmells;
             firstUnit.DsmellsIntroduced = firstUnit.TotalDesignSmells;
             firstUnit.IsmellsIntroduced = firstUnit.TotalImplSmells;
             firstUnit.AsmellsIntroduced = firstUnit.TotalArchSmells;
@@ -65,11 +65,12 @@ namespace TelteRex.TrendAnalysis
 
         private List<ArchSmellsNS.ArchSmellItem> AssignStatus(List<ArchSmellsNS.ArchSmellItem> list, DesignSmellsNS.SmellStatus smellStatus)
         {
+            List<ArchSmellsNS.ArchSmellItem> copies = new List<ArchSmellsNS.ArchSmellItem>();
             foreach (var smell in list)
             {
-                smell.SmellStatus = smellStatus;
+                copies.Add(smell.CopyWithStatus(smellStatus));
             }
-            return list;
+            return copies;
         }
 
         private List<ArchSmellsNS.ArchSmellItem> GetArchSmellsList(TrendAnalysisUnit firstUnit)
@@ -94,20 +95,22 @@ namespace TelteRex.TrendAnalysis
 
         private List<DesignSmellsNS.DesignSmellItem> AssignStatus(List<DesignSmellsNS.DesignSmellItem> list, DesignSmellsNS.SmellStatus smellStatus)
         {
+            List<DesignSmellsNS.DesignSmellItem> copies = new List<DesignSmellsNS.DesignSmellItem>();
             foreach (var smell in list)
             {
-                smell.SmellStatus = smellStatus;
+                copies.Add(smell.CopyWithStatus(smellStatus));
             }
-            return list;
+            return copies;
         }
 
         private List<ImplSmellsNS.ImplSmellItem> AssignStatus(List<ImplSmellsNS.ImplSmellItem> list, DesignSmellsNS.SmellStatus smellStatus)
         {
+            List<ImplSmellsNS.ImplSmellItem> copies = new List<ImplSmellsNS.ImplSmellItem>();
             foreach (var smell in list)
             {
-                smell.SmellStatus = smellStatus;
+                copies.Add(smell.CopyWithStatus(smellStatus));
             }
-            return list;
+            return copies;
         }
 
         private List<DesignSmellsNS.DesignSmellItem> GetDesignSmellsList(TrendAnalysisUnit firstUnit)
@@ -275,8 +278,7 @@ namespace TelteRex.TrendAnalysis
                 {
                     unit.SmellsRemoved++;
                     unit.AsmellsRemoved++;
-                    baselineSmell.SmellStatus = DesignSmellsNS.SmellStatus.Removed;
-                    unit.AsmellsList.Add(baselineSmell);
+                    unit.AsmellsList.Add(baselineSmell.CopyWithStatus(DesignSmellsNS.SmellStatus.Removed));
                 }
             }
         }
@@ -321,8 +323,7 @@ namespace TelteRex.TrendAnalysis
                 {
                     unit.SmellsRemoved++;
                     unit.IsmellsRemoved++;
-                    baselineSmell.SmellStatus = DesignSmellsNS.SmellStatus.Removed;
-                    unit.IsmellsList.Add(baselineSmell);
+                    unit.IsmellsList.Add(baselineSmell.CopyWithStatus(DesignSmellsNS.SmellStatus.Removed));
                 }
             }
         }
@@ -368,8 +369,7 @@ namespace TelteRex.TrendAnalysis
                 {
                     unit.SmellsRemoved++;
                     unit.DsmellsRemoved++;
-                    baselineSmell.SmellStatus = DesignSmellsNS.SmellStatus.Removed;
-                    unit.DsmellsList.Add(baselineSmell);
+                    unit.DsmellsList.Add(baselineSmell.CopyWithStatus(DesignSmellsNS.SmellStatus.Removed));
                 }
             }
 

@@ -20,6 +20,14 @@ namespace TelteRex.ImplSmellsNS
         public SmellStatus SmellStatus { get; set; }
 
         public bool IsProcessed;
+
+        // The same smell with another status, so that each version's trend list keeps its own.
+        internal ImplSmellItem CopyWithStatus(SmellStatus status)
+        {
+            ImplSmellItem copy = (ImplSmellItem)MemberwiseClone();
+            copy.SmellStatus = status;
+            return copy;
+        }
     }
 
     public class ImplSmells

@@ -57,9 +57,9 @@ namespace TelteRex.DesignSmellsNS
                     {
                         if (nextItem.type.Equals(type))
                         {
-                            string typesInCycleWithoutNs = GetTypesInCycle(nextItem);
+                            string typesInCycleWithNs = GetTypesInCycleWithNs(nextItem);
 
-                            if (!IsDuplicateCycModSmell(typesInCycleWithoutNs))
+                            if (!IsDuplicateCycModSmell(typesInCycleWithNs))
                             {
                                 DesignSmellItem smellItem = new DesignSmellItem();
                                 smellItem.SmellName = "Cyclically-dependent Modularization";

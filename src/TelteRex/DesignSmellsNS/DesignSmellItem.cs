@@ -29,6 +29,14 @@ namespace TelteRex.DesignSmellsNS
         public ExType ExType { get; set; }
         public SmellStatus SmellStatus { get; set; }
         public bool IsProcessed { get; set; }
+
+        // The same smell with another status, so that each version's trend list keeps its own.
+        internal DesignSmellItem CopyWithStatus(SmellStatus status)
+        {
+            DesignSmellItem copy = (DesignSmellItem)MemberwiseClone();
+            copy.SmellStatus = status;
+            return copy;
+        }
     }
 
     // A step of a dependency path: the type reached and the step it was reached from.

@@ -12,5 +12,13 @@ namespace TelteRex.ArchSmellsNS
         public SmellStatus SmellStatus { get; set; }
         public bool IsProcessed { get; set; }
         public string ResponsibleClasses { get; set; }       
+
+        // The same smell with another status, so that each version's trend list keeps its own.
+        internal ArchSmellItem CopyWithStatus(SmellStatus status)
+        {
+            ArchSmellItem copy = (ArchSmellItem)MemberwiseClone();
+            copy.SmellStatus = status;
+            return copy;
+        }
     }
 }
