@@ -30,7 +30,7 @@ namespace TelteRex
                     projectList[i] = Path.Combine(Path.GetDirectoryName(solutionPath), projectList[i]);    
                 }
                  
-                result.Add(Path.GetFullPath(projectList[i]).ToString());
+                result.Add(Path.GetFullPath(projectList[i]));
 
             }
 

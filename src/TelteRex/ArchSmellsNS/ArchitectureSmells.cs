@@ -54,7 +54,7 @@ namespace TelteRex.ArchSmellsNS
             ComponentGraph graph = PrepareComponentGraph(projectList.GetAllProjectList());
             if (graph.Nodes.Count == 0) return;
 
-            decimal degree = 2 * (decimal)graph.Edges.Count / (decimal)graph.Nodes.Count;
+            decimal degree = 2 * (decimal)graph.Edges.Count / graph.Nodes.Count;
             if (degree > _dto.DEN_STR_Threshold)
             {
                 string responsibleClasses = getResponsibleClasses_DS();
@@ -127,7 +127,7 @@ namespace TelteRex.ArchSmellsNS
             }
 
             if (graph.Nodes.Count == 0) return 0;
-            decimal degree = 2 * (decimal)graph.Edges.Count / (decimal)graph.Nodes.Count;
+            decimal degree = 2 * (decimal)graph.Edges.Count / graph.Nodes.Count;
             return degree;
         }
 

@@ -67,7 +67,7 @@ namespace TelteRex.Export
             foreach (SM_Namespace ns in sm_project.GetAllNamespaces())
             {
                 string line = sm_project.Name + ",";
-                line += ((SM_SourceCodeArtifact)ns).GetName() + "," + GetFlatString(ns.getCa_incomingDependencies()) + "," + GetFlatString(ns.getCe_outgoingDependencies());
+                line += ns.GetName() + "," + GetFlatString(ns.getCa_incomingDependencies()) + "," + GetFlatString(ns.getCe_outgoingDependencies());
                 nsMetricsCsvWriter.WriteLine(line);
             }
 
@@ -276,7 +276,7 @@ namespace TelteRex.Export
                 "Namespace,Type,NOF,NOM,NOP,NOPF,NOPM,LOC,WMC,NC,DIT,LCOM,Fan-Out,Fan-In,Fan-Out types,Fan-In types");
             foreach (ClassMetricsItem item in list)
             {
-                projectMetricsCsvWriter.WriteLine(((SM_SourceCodeArtifact) item.Type.GetNamespace()).GetName() + "," + item.Name.Replace(",", ";") + "," + item.Nof + "," +
+                projectMetricsCsvWriter.WriteLine(item.Type.GetNamespace().GetName() + "," + item.Name.Replace(",", ";") + "," + item.Nof + "," +
                                                   item.Nom + "," + item.Nop + "," + item.Nopf + "," + item.Nopm +
                                                   "," + item.Loc + "," + item.Wmc + "," + item.Nc + "," + item.Dit +
                                                   "," + item.Lcom.ToString(CultureInfo.InvariantCulture) + "," + item.FanOut + "," + item.FanIn + "," +
@@ -297,7 +297,7 @@ namespace TelteRex.Export
             {
                 if (!result.Equals(""))
                     result += "' ";
-                result += ((SM_SourceCodeArtifact)s.GetNamespace()).GetName() + "." + ((SM_SourceCodeArtifact)s).GetName().Replace(",", ";");
+                result += s.GetNamespace().GetName() + "." + s.GetName().Replace(",", ";");
             }
 
             return result;
