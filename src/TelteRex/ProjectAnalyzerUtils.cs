@@ -39,14 +39,14 @@ namespace TelteRex
         
         public static string GetProjectName(string path)
         {
-            string x = null;
+            string pathWithoutExtension = null;
             if (path.EndsWith(".csproj"))
-                x = path.Substring(0, path.Length - ".csproj".Length);
-            if (x != null)
+                pathWithoutExtension = path.Substring(0, path.Length - ".csproj".Length);
+            if (pathWithoutExtension != null)
             {
-                string[] y = x.Split('\\');
-                if (y.Length > 0)
-                    return y[y.Length - 1];
+                string[] parts = pathWithoutExtension.Split('\\');
+                if (parts.Length > 0)
+                    return parts[parts.Length - 1];
             }
             return path;
         }
@@ -55,7 +55,7 @@ namespace TelteRex
             BackgroundWorker worker)
         {
 
-            string troublShootingPost = "\n " +
+            string troubleshootingPost = "\n " +
             "You may look at this post summarizing common problems and their corresponding solutions: http://www.analysis-help.example/troubleshooting/";
 
 
@@ -83,12 +83,12 @@ namespace TelteRex
                     }
                     else
                     {
-                        Logger.getInstance().log("The selected project " + prjName + " could not be analyzed.\n" + prj.GetErrorMessage() + troublShootingPost, LogMsgType.ERROR, "", TelemetrySource.BE);
+                        Logger.getInstance().log("The selected project " + prjName + " could not be analyzed.\n" + prj.GetErrorMessage() + troubleshootingPost, LogMsgType.ERROR, "", TelemetrySource.BE);
                     }
                 }
                 else
                 {
-                    Logger.getInstance().log("The selected project " + prjName + " could not be analyzed.\n" + prj.GetErrorMessage() + troublShootingPost, LogMsgType.ERROR, "", TelemetrySource.BE);
+                    Logger.getInstance().log("The selected project " + prjName + " could not be analyzed.\n" + prj.GetErrorMessage() + troubleshootingPost, LogMsgType.ERROR, "", TelemetrySource.BE);
                 }
                 return null;
                 

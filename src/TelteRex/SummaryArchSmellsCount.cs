@@ -24,7 +24,7 @@ namespace TelteRex
         {
             CyclicDep = GetCyclicDep();
             UnstableDep = GetUnstableDep();
-            AmbiguousInt = GetAmbigousInt();
+            AmbiguousInt = GetAmbiguousInt();
             GodCom = GetGodCom();
             FeatureCon = GetFeatureCon();
             ScatteredFun = GetScatteredFun();
@@ -43,7 +43,7 @@ namespace TelteRex
             return count;
         }
 
-        private int GetAmbigousInt()
+        private int GetAmbiguousInt()
         {
             var count = 0;
             foreach (var summary in _prjSummaryList)

@@ -57,10 +57,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Multipath Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -69,10 +69,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Deep Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -81,10 +81,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Cyclic Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -93,10 +93,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Rebellious Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -105,10 +105,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Unfactored Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -117,10 +117,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Missing Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -129,10 +129,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Broken Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -141,10 +141,10 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetHierarchySmells().Where(
+                var matchingSmells = prjSummary.GetHierarchySmells().Where(
                     smell => smell.SmellName.Equals(
                         "Wide Hierarchy"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -153,9 +153,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetModularizationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetModularizationSmells().Where(x =>
                     x.SmellName.Equals("Cyclically-dependent Modularization"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -164,9 +164,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetModularizationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetModularizationSmells().Where(x =>
                     x.SmellName.Equals("Hub-like Modularization"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -175,9 +175,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetModularizationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetModularizationSmells().Where(x =>
                     x.SmellName.Equals("Insufficient Modularization"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -186,9 +186,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetModularizationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetModularizationSmells().Where(x =>
                     x.SmellName.Equals("Broken Modularization"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -197,9 +197,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetEncapsulationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetEncapsulationSmells().Where(x =>
                     x.SmellName.Equals("Unexploited Encapsulation"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -208,9 +208,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetEncapsulationSmells().Where(x =>
+                var matchingSmells = prjSummary.GetEncapsulationSmells().Where(x =>
                     x.SmellName.Equals("Deficient Encapsulation"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -219,9 +219,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetAbstractionSmells().Where(x =>
+                var matchingSmells = prjSummary.GetAbstractionSmells().Where(x =>
                     x.SmellName.Equals("Duplicate Abstraction"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -230,9 +230,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetAbstractionSmells().Where(x =>
+                var matchingSmells = prjSummary.GetAbstractionSmells().Where(x =>
                     x.SmellName.Equals("Unutilized Abstraction"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -241,9 +241,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetAbstractionSmells().Where(x =>
+                var matchingSmells = prjSummary.GetAbstractionSmells().Where(x =>
                     x.SmellName.Equals("Multifaceted Abstraction"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -252,9 +252,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetAbstractionSmells().Where(x =>
+                var matchingSmells = prjSummary.GetAbstractionSmells().Where(x =>
                     x.SmellName.Equals("Imperative Abstraction"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }
@@ -263,9 +263,9 @@ namespace TelteRex
             int totalClassSmells = 0;
             foreach (var prjSummary in _prjSummaryList)
             {
-                var classLevelModStats = prjSummary.GetAbstractionSmells().Where(x =>
+                var matchingSmells = prjSummary.GetAbstractionSmells().Where(x =>
                     x.SmellName.Equals("Unnecessary Abstraction"));
-                totalClassSmells += classLevelModStats.Count();
+                totalClassSmells += matchingSmells.Count();
             }
             return totalClassSmells;
         }

@@ -352,7 +352,7 @@ namespace TelteRex.ArchSmellsNS
             {
                 if (ns.GetTotalLoc() >= _dto.GOD_COM_Threshold2)
                 {
-                    string responsibleClasses = getResposibleClasses_GC_LOC(ns);
+                    string responsibleClasses = getResponsibleClasses_GC_LOC(ns);
 
                     ArchSmellItem item = new ArchSmellItem();
                     item.SmellName = "God Component";
@@ -365,7 +365,7 @@ namespace TelteRex.ArchSmellsNS
                 }
                 else if (ns.GetAllTypes().Count >= _dto.GOD_COM_Threshold1)
                 {
-                    string responsibleClasses = getResposibleClasses_GC_TypeCount(ns);
+                    string responsibleClasses = getResponsibleClasses_GC_TypeCount(ns);
 
                     ArchSmellItem item = new ArchSmellItem();
                     item.SmellName = "God Component";
@@ -379,7 +379,7 @@ namespace TelteRex.ArchSmellsNS
             }
         }
 
-        private string getResposibleClasses_GC_LOC(SM_Namespace ns)
+        private string getResponsibleClasses_GC_LOC(SM_Namespace ns)
         {
             List<SM_Type> responsibleClasses = new List<SM_Type>();
             bool smellExhibited = false;
@@ -387,10 +387,10 @@ namespace TelteRex.ArchSmellsNS
             int removedLoc = 0;
             while (!smellExhibited)
             {
-                SM_Type largetsType = findLargestType_LOC(ns, responsibleClasses);
-                if (largetsType == null) return Utils.GetFlatString(responsibleClasses);
-                responsibleClasses.Add(largetsType);
-                removedLoc += largetsType.GetLoc();
+                SM_Type largestType = findLargestType_LOC(ns, responsibleClasses);
+                if (largestType == null) return Utils.GetFlatString(responsibleClasses);
+                responsibleClasses.Add(largestType);
+                removedLoc += largestType.GetLoc();
                 if (totalLoc - removedLoc < _dto.GOD_COM_Threshold2) smellExhibited = true;
             }
 
@@ -413,7 +413,7 @@ namespace TelteRex.ArchSmellsNS
             return result;
         }
 
-        private string getResposibleClasses_GC_TypeCount(SM_Namespace ns)
+        private string getResponsibleClasses_GC_TypeCount(SM_Namespace ns)
         {
             List<SM_Type> responsibleClasses = new List<SM_Type>();
             bool smellExhibited = false;
@@ -449,17 +449,17 @@ namespace TelteRex.ArchSmellsNS
         {
             foreach (SM_Namespace ns in _project.GetAllNamespaces())
             {
-                SM_Type ambigousType = GetAmbiguousInterface(ns);
+                SM_Type ambiguousType = GetAmbiguousInterface(ns);
 
-                if (ambigousType != null)
+                if (ambiguousType != null)
                 {
                     ArchSmellItem item = new ArchSmellItem();
                     item.SmellName = "Ambiguous Interface";
                     item.NamespaceName = ns.GetName();
                     item.Cause = ASCause.A_AMBIGUOUS_INTERFACE;
-                    item.Instances = ambigousType.GetName();
+                    item.Instances = ambiguousType.GetName();
                     item.ProjectName = projectName;
-                    item.ResponsibleClasses = ambigousType.GetNamespace().GetName() + "." + ambigousType.GetName();
+                    item.ResponsibleClasses = ambiguousType.GetNamespace().GetName() + "." + ambiguousType.GetName();
                     _archSmellList.Add(item);
                 }
             }
@@ -691,10 +691,10 @@ namespace TelteRex.ArchSmellsNS
         public SM_Namespace NS { get; set; }
         public ExNS prevNS { get; set; }
 
-        public ExNS(SM_Namespace type, ExNS prevType)
+        public ExNS(SM_Namespace ns, ExNS prevNs)
         {
-            NS = type;
-            prevNS = prevType;
+            NS = ns;
+            prevNS = prevNs;
         }
     }
 

@@ -244,9 +244,9 @@ namespace TelteRex.DesignSmellsNS
         {
             List<SourceModel.SM_Type> associateTypeList = type.GetAssociatedTypeList();
 
-            foreach (SourceModel.SM_Type descdent in GetAllDescendents(type))
+            foreach (SourceModel.SM_Type descendant in GetAllDescendents(type))
             {
-                if (associateTypeList.Contains(descdent))
+                if (associateTypeList.Contains(descendant))
                 {
                     DesignSmellItem smellItem = new DesignSmellItem();
                     smellItem.SmellName = "Cyclic Hierarchy";
@@ -254,7 +254,7 @@ namespace TelteRex.DesignSmellsNS
                     smellItem.ClassName = type.GetName();
                     smellItem.FileName = type.GetFilename();
                     smellItem.Cause = DSCause.CYCLE_IN_INHERITANCE;
-                    smellItem.Instances = descdent.GetName();
+                    smellItem.Instances = descendant.GetName();
                     _hierarchySmellsList.Add(smellItem);
                     smellItem.Type = type;
                 }

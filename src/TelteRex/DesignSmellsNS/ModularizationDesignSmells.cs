@@ -36,12 +36,12 @@ namespace TelteRex.DesignSmellsNS
 
         private void DetectCyclicallyDependentModularization(SourceModel.SM_Type type)
         {
-            int depth_ = 5;
+            int maxDepth = 5;
             ExType currType = new ExType(type, null);
             List<ExType> currList = new List<ExType> { currType };
             List<ExType> nextList = new List<ExType>();
 
-            for (int i = 0; currList.Count > 0 && i < depth_; i++)
+            for (int i = 0; currList.Count > 0 && i < maxDepth; i++)
             {
                 foreach (ExType exItem in currList)
                 {
@@ -118,17 +118,17 @@ namespace TelteRex.DesignSmellsNS
 
         private bool IsDuplicateCycModSmell(string instances1, string instances2)
         {
-            string[] arr1 = Regex.Split(instances1, ", ");
-            string[] arr2 = Regex.Split(instances2, ", ");
+            string[] names1 = Regex.Split(instances1, ", ");
+            string[] names2 = Regex.Split(instances2, ", ");
 
-            if (arr1.Length == arr2.Length && arr1.Length != 0)
+            if (names1.Length == names2.Length && names1.Length != 0)
             {
-                foreach (string arr in arr1)
+                foreach (string name1 in names1)
                 {
                     bool isFound = false;
-                    foreach (string arr3 in arr2)
+                    foreach (string name2 in names2)
                     {
-                        if (arr.Equals(arr3))
+                        if (name1.Equals(name2))
                         {
                             isFound = true;
                         }

@@ -335,8 +335,8 @@ namespace TelteRex.ImplSmellsNS
                         }
                     }
 
-                    IEnumerable<string> ids2 = GetIdentifiers(type.GetFieldList());
-                    foreach (string id in ids2)
+                    IEnumerable<string> fieldIds = GetIdentifiers(type.GetFieldList());
+                    foreach (string id in fieldIds)
                     {
                         if (id.Length >= _smellDto.LNG_ID_Threshold)
                         {
@@ -379,10 +379,10 @@ namespace TelteRex.ImplSmellsNS
             _implSmellsList.Add(impl);
         }
 
-        private List<string> GetIdentifiers(List<SM_Parameter> paramss, List<SM_LocalVar> locals)
+        private List<string> GetIdentifiers(List<SM_Parameter> parameters, List<SM_LocalVar> locals)
         {
             List<string> idList = new List<string>();
-            foreach (SM_Parameter param in paramss)
+            foreach (SM_Parameter param in parameters)
             {
                 idList.Add(param.GetName());
             }

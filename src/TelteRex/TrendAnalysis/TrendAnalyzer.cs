@@ -249,7 +249,7 @@ namespace TelteRex.TrendAnalysis
             PopulateSummaryMetrics(prj.GetEncapsulationSmellList(), baselinePrj.GetEncapsulationSmellList(), unit);
             PopulateSummaryMetrics(prj.GetModularizationSmellList(), baselinePrj.GetModularizationSmellList(), unit);
             PopulateSummaryMetrics(prj.GetHierarchySmellList(), baselinePrj.GetHierarchySmellList(), unit);
-            PopulateSummaryMetricsMetricsImplSmells(prj.GetImplSmellList(), baselinePrj.GetImplSmellList(), unit);
+            PopulateSummaryMetricsImplSmells(prj.GetImplSmellList(), baselinePrj.GetImplSmellList(), unit);
             PopulateSummaryMetricsArchSmells(prj.GetArchitectureSmellList(), baselinePrj.GetArchitectureSmellList(), unit);
         }
 
@@ -298,7 +298,7 @@ namespace TelteRex.TrendAnalysis
             return null;
         }
 
-        private void PopulateSummaryMetricsMetricsImplSmells(List<ImplSmellsNS.ImplSmellItem> smells, List<ImplSmellsNS.ImplSmellItem> smellsBaseline, TrendAnalysisUnit unit)
+        private void PopulateSummaryMetricsImplSmells(List<ImplSmellsNS.ImplSmellItem> smells, List<ImplSmellsNS.ImplSmellItem> smellsBaseline, TrendAnalysisUnit unit)
         {
             foreach (var smell in smells)
             {
