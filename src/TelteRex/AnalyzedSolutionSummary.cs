@@ -231,6 +231,8 @@ namespace TelteRex
                  new MetricVoilation("MLOC", _totalMvMloc),
                  new MetricVoilation("CC", _totalMvCc),
                  new MetricVoilation("PC", _totalMvPc),
+                 new MetricVoilation("NC", _totalMvNc),
+                 new MetricVoilation("DIT", _totalMvDit),
                  new MetricVoilation("LCOM", _totalMvLcom),
                  new MetricVoilation("FAN-IN", _totalMvFanin),
                  new MetricVoilation("FAN-OUT", _totalMvFanout)

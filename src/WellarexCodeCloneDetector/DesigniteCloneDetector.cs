@@ -129,7 +129,7 @@ namespace WellarexCodeCloneDetector
             List<(int text, int pos)> result = new List<(int, int)>();
             foreach ((int text, int pos) place in places)
             {
-                if (covered.Contains(place))
+                if (Enumerable.Range(place.pos, length).Any(i => covered.Contains((place.text, i))))
                     continue;
                 if (result.Count > 0 && result[result.Count - 1].text == place.text && place.pos < result[result.Count - 1].pos + length)
                     continue;

@@ -8,6 +8,7 @@ using SourceModel;
 using TelteRex;
 using TelteRex.Export;
 using TelteRex.Licensing;
+using TelteRex.Preferences;
 using TelteRex.TrendAnalysis;
 using WellarexCodeCloneDetector;
 using Xunit;
@@ -132,6 +133,13 @@ namespace Wellarex.Tests
             strict.setData(null, block, ref id);
             strict.setData(null, block, ref id);
             Assert.Empty(strict.getClones());
+
+            // "c a" starts one line before the clone "a b" of the second text, so it is no clone of its own.
+            DesigniteCloneDetector overlapping = new DesigniteCloneDetector(2);
+            overlapping.setData(null, "a\nb", ref id);
+            overlapping.setData(null, "c\na\nb", ref id);
+            overlapping.setData(null, "c\na", ref id);
+            Assert.Single(overlapping.getClones());
         }
 
         [Fact]
@@ -167,6 +175,19 @@ namespace Wellarex.Tests
             Assert.Equal(summary.PrjSummaryList.Sum(p => p.Loc), summary.TotalLoc);
             Assert.Equal(summary.PrjSummaryList.Sum(p => p.Dds), summary.DetectedSmellsList.Sum(i => i.Value));
             Assert.Equal(Analyzed.Value.Sum(p => p.GetArchitectureSmellList().Count), summary.TotalArchSmells);
+
+            // With every class over the NC and DIT thresholds, the chart still adds up to the total.
+            MetricThresholdDTO thresholds = MetricThresholds.getInstance().getStoredMetricThresholdObject();
+            (thresholds.NC, thresholds.DIT) = (-1, -1);
+            try
+            {
+                summary = Summary();
+            }
+            finally
+            {
+                (thresholds.NC, thresholds.DIT) = (10, 6);
+            }
+            Assert.Equal(summary.TotalMv, summary.MetricVoilationList.Sum(i => i.Value));
         }
 
         [Fact]

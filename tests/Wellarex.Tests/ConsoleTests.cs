@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using TelteRex.TrendAnalysis;
 using Xunit;
 using static Wellarex.Tests.SourceModelTests;
 
@@ -75,6 +78,39 @@ namespace Wellarex.Tests
             foreach (string kind in new[] { "Design", "Impl", "Arch" })
                 Assert.DoesNotContain(File.ReadAllLines(Path.Combine(folder, "Wellarex_" + kind + "SmellsTrend_a.csv")), l => l.EndsWith(",Removed"));
             Assert.Contains("Unutilized Abstraction,Core.Shapes,Shape,Introduced", File.ReadAllLines(Path.Combine(folder, "Wellarex_DesignSmellsTrend_b.csv")));
+        }
+
+        [Fact]
+        public void GitTrendChecksOutEachVersionOfACloneInAFolderWithSpaces()
+        {
+            string clone = Path.Combine(Directory.CreateTempSubdirectory().FullName, "my clone");
+            Directory.CreateDirectory(clone);
+            void Git(params string[] args)
+            {
+                ProcessStartInfo start = new ProcessStartInfo("git") { WorkingDirectory = clone };
+                foreach (string arg in new[] { "-c", "user.name=t", "-c", "user.email=t@t" }.Concat(args))
+                    start.ArgumentList.Add(arg);
+                Process.Start(start).WaitForExit();
+            }
+            Git("init", "-q");
+            foreach (string version in new[] { "v1", "v2" })
+            {
+                foreach (string file in Directory.GetFiles(Sample("Trend/" + version)))
+                    File.Copy(file, Path.Combine(clone, Path.GetFileName(file)), true);
+                Git("add", "-A");
+                Git("commit", "-qm", version);
+            }
+            // "old", a branch of the first version, is checked out although it exists already.
+            Git("branch", "old", "HEAD~1");
+            Git("tag", "v2");
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            (int exitCode, string output) = Run("-git", clone, folder, "old", "v2");
+            Assert.Equal(0, exitCode);
+            Assert.Contains("v2: introduced 1, remained 3, removed 1", output);
+
+            TrendAnalysisProjects cancelled = new TrendAnalysisProjects();
+            cancelled.InitiateCancel();
+            Assert.Empty(cancelled.analyzeProjects_trend(null, new List<string> { "old" }, clone, "bash", new List<string>()));
         }
 
         [Fact]

@@ -25,6 +25,9 @@ namespace TelteRex.TrendAnalysis {
             TotalProjects = CountTotalProjects(selectedSolutionList);
             CountAnalyzedPrjs = 0;
             foreach(var item in selectedSolutionList) {
+                if (_isCancelled) {
+                    break;
+                }
                 var dto = new TrendAnalysisUnit();
                 dto.ProjectList = new List<SM_Project>();
                 dto.AnalyzedProjectList = new List<AnalyzedProject>();
@@ -41,6 +44,9 @@ namespace TelteRex.TrendAnalysis {
             TotalProjects = CountTotalProjects(selectedProjectsList);
             CountAnalyzedPrjs = 0;
             foreach (var item in selectedProjectsList) {
+                if (_isCancelled) {
+                    break;
+                }
                 var dto = new TrendAnalysisUnit();
                 dto.ProjectList = new List<SM_Project>();
                 dto.AnalyzedProjectList = new List<AnalyzedProject>();
@@ -88,6 +94,9 @@ namespace TelteRex.TrendAnalysis {
             TotalProjects = versionList.Count;
             CountAnalyzedPrjs = 0;
             foreach(string version in versionList) {
+                if (_isCancelled) {
+                    break;
+                }
                 Logger.getInstance().log("WellarexConsole - Switching the temp git repositories to " + version);
                 Console.Out.WriteLine("Switching the temp git repositories to " + version);
                 SwitchToAppropriateVersion(tempPath, version, gitBashPath);
@@ -138,13 +147,13 @@ namespace TelteRex.TrendAnalysis {
             File.WriteAllText(tempSHPath, "");
             StreamWriter shWriter = File.AppendText(tempSHPath);
             shWriter.WriteLine("#!/bin/bash");
+            shWriter.WriteLine("exec > temp1.txt 2>&1");
             shWriter.WriteLine("cd " + ShellQuote(tempPath.Replace(@"\", "/")));
-            shWriter.WriteLine("git checkout -f -b " + ShellQuote(GetVersion(version)) + " " + ShellQuote(version));
+            shWriter.WriteLine("git checkout -f -B " + ShellQuote(GetVersion(version)) + " " + ShellQuote(version));
             shWriter.Close();
-            var args = tempSHPath + " > temp1.txt 2>&1";
             Process p = new Process {
                 StartInfo = {
-                    Arguments = args, UseShellExecute = false, WindowStyle = ProcessWindowStyle.Hidden,
+                    ArgumentList = { tempSHPath }, UseShellExecute = false, WindowStyle = ProcessWindowStyle.Hidden,
                     FileName = gitBashPath, CreateNoWindow = true,
                 }
             };
