@@ -178,6 +178,7 @@ namespace Wellarex.Tests
 
             // With every class over the NC and DIT thresholds, the chart still adds up to the total.
             MetricThresholdDTO thresholds = MetricThresholds.getInstance().getStoredMetricThresholdObject();
+            (int nc, int dit) = (thresholds.NC, thresholds.DIT);
             (thresholds.NC, thresholds.DIT) = (-1, -1);
             try
             {
@@ -185,7 +186,7 @@ namespace Wellarex.Tests
             }
             finally
             {
-                (thresholds.NC, thresholds.DIT) = (10, 6);
+                (thresholds.NC, thresholds.DIT) = (nc, dit);
             }
             Assert.Equal(summary.TotalMv, summary.MetricVoilationList.Sum(i => i.Value));
         }
